@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BallFake : MonoBehaviour {
+
+    public Rigidbody2D rb;
+
+    void Awake()
+    {
+        rb = GetComponent<Rigidbody2D>();
+    }
+}

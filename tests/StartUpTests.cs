@@ -1,0 +1,45 @@
+using UnityEngine;
+using Xunit;
+using static Play;
+
+public class StartUpTests
+{
+    [Fact]
+    public void LogoSceneLoadsMainWhichRunsIntroThenTitle()
+    {
+        Start("CI");
+        Do("wait 3");
+        Assert.True(Saw("sound: logo_sound on CIManager"));
+        Assert.Equal("Main", Host.SceneName);
+        Assert.True(Active("Pnl_Intro"));
+        Do("wait 9");
+        Assert.False(Saw("titleAnim = true"));
+        Do("wait 4");
+        Assert.True(Saw("sound: title_bgm"));
+        Assert.True(Saw("fade Img_EyeMask to alpha 0.0"));
+        Assert.True(Saw("animation Pnl_Title: titleAnim = true"));
+        Assert.False(Active("Pnl_Intro"));
+        Assert.True(Active("Pnl_Title"));
+    }
+
+    [Theory]
+    [InlineData("click")]
+    [InlineData("press GameEngine OnClickSkipBtn")]
+    public void ClickOrSkipDuringIntroGoesToTitleAtOnce(string command)
+    {
+        Start("Main");
+        Do("wait 1", command, "wait 3");
+        Assert.Equal(GameEngine.State.TITLE, Get<GameEngine>("GameEngine").state);
+        Assert.False(Active("Pnl_Intro"));
+    }
+
+    [Fact]
+    public void TitleSceneLoadsBuildIndexOneAfterFiveSeconds()
+    {
+        Start("Title");
+        Do("wait 4.5");
+        Assert.Equal("Title", Host.SceneName);
+        Do("wait 1");
+        Assert.Equal("Main", Host.SceneName);
+    }
+}
