@@ -622,6 +622,7 @@ public class GameEngine : MonoBehaviour
             setting.FindChild("Background_sou").FindChild("Btn_BGMOnOff").GetComponent<Image>().sprite = Resources.Load<Sprite>("settings_on");
             PlayerPrefs.SetInt("bgm", 0);
             bgmSource.volume = 0.3F;
+            SoundMgr.instance.IsBGMOn = true;
         }
         else
         {
@@ -629,6 +630,7 @@ public class GameEngine : MonoBehaviour
             setting.FindChild("Background_sou").FindChild("Btn_BGMOnOff").GetComponent<Image>().sprite = Resources.Load<Sprite>("settings_off");
             PlayerPrefs.SetInt("bgm", 1);
             bgmSource.volume = 0;
+            SoundMgr.instance.IsBGMOn = false;
         }
     }
 
