@@ -297,7 +297,7 @@ namespace UnityEngine
             string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             string dir = Path.GetDirectoryName(full), file = Path.GetFileName(full);
             if (!Directory.Exists(dir) || !Directory.EnumerateFiles(dir, file + ".*").Any()) return null;
-            return new T { name = file };
+            return new T { name = path };
         }
     }
 }

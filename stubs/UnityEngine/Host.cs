@@ -247,6 +247,7 @@ namespace UnityEngine
                 if (c is UI.Text t && t.enabled) line += $" text=\"{t.text.Replace("\n", "\\n")}\"";
                 if (c is UI.Image i && i.sprite != null) line += " sprite=" + i.sprite.name;
                 if (c is SpriteRenderer s && s.sprite != null) line += " sprite=" + s.sprite.name;
+                if (c is UI.RawImage r && r.texture != null) line += " texture=" + r.texture.name;
             }
             Console.WriteLine(line);
             foreach (Transform child in go.transform.children)
