@@ -88,10 +88,17 @@ public class Ball : MonoBehaviour {
         if (col.name == "PlayerHitArea" && rb.velocity.y < 0)
         {
             Return(backLine);
+            // 플레이어 리턴 횟수만큼 아이템 생성
+            stageMgr.numToSpawnItem += 1;
         }
         else if (col.name == "EnemyHitArea" && rb.velocity.y > 0)
         {
             Return(-backLine);
+            // 적의 아이템 샷: 맞을수록 확률 증가, 플레이어 중독
+            if (Random.Range(0f, 1f) < enemyCtrl.ItemShotProbability())
+            {
+                playerCtrl.StartPoison(1, 1f, 1);
+            }
         }
     }
 
