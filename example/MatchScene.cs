@@ -29,6 +29,8 @@ namespace Example
             Text txtPlayerHp = Add<Text>("Txt_PlayerHp", ui.transform), txtEnemyHp = Add<Text>("Txt_EnemyHp", ui.transform);
             Text touchToStart = Add<Text>("Txt_TouchToStart", ui.transform);
             touchToStart.text = "TOUCH TO START";
+            // Hidden during the intro; StageMgr shows them when the match is ready and started.
+            txtPlayerHp.enabled = txtEnemyHp.enabled = touchToStart.enabled = false;
 
             GameObject poison = Host.Prefab(Obj("PoisonParticle"));
 
@@ -100,7 +102,7 @@ namespace Example
             Add<BoxCollider2D>(target).size = new Vector2(3f, 3f);
             Add<SpriteRenderer>(target).sprite = new Sprite { name = "target" };
 
-            SpriteRenderer shadow = Add<SpriteRenderer>("Shadow", null);
+            SpriteRenderer shadow = Add<SpriteRenderer>("CourtShadow", null);
             shadow.color = new Color(1, 1, 1, 0);
             Add<ShadowFadeOut>(shadow.gameObject);
             Add<FPSDisplay>(Obj("FPSDisplay"));
