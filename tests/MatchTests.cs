@@ -117,7 +117,7 @@ public class MatchTests
         Assert.Equal("14", player.txtPlayerHp.text);
         Assert.Equal(new Color(1, 0, 0, 1), player.txtPlayerHp.color);
         Assert.True(player.bloodPlayer.activeSelf);
-        Assert.Equal("blood", player.bloodPlayer.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("blood/blood", player.bloodPlayer.GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(Saw("sound: player_damage") && Saw("vibrate"));
         PastEnemy();
         Assert.Equal("04", enemy.txtEnemyHp.text);
