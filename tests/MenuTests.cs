@@ -45,7 +45,7 @@ public class MenuTests
 
         Do("press GameEngine BackBtn", "wait 0.1");
         Assert.Equal(GameEngine.State.TITLE, ge.state);
-        Assert.False(Get<Animator>("Canvas").GetBool("Touch"));
+        Assert.True(Saw("animation Canvas: Touch = false"));
     }
 
     [Fact]

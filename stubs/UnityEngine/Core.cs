@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class SerializeField : Attribute { }
 
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class Object
     {

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float timeScale = 1f;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
     public enum KeyCode { None, Escape }
 
     public struct Touch
@@ -103,7 +103,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger = true;
         internal virtual Vector2 WorldSize => Vector2.zero;
 
         // Axis-aligned boxes; the world size takes the scale of every parent.
@@ -156,8 +155,6 @@ namespace UnityEngine
             bools[name] = value;
             Host.Log($"animation {gameObject.name}: {name} = {value.ToString().ToLower()}");
         }
-
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
     }
 
     public class AudioClip : Object
