@@ -59,7 +59,7 @@ namespace UnityEngine
             return go;
         }
 
-        static void BuildScene(string name)
+        public static void Start(string name)
         {
             var scene = scenes.FirstOrDefault(s => s.name == name);
             if (scene.build == null) throw new ArgumentException("no scene " + name);
@@ -71,11 +71,6 @@ namespace UnityEngine
             try { scene.build(); } finally { building = false; }
             foreach (GameObject go in roots.ToList())
                 if (go.activeSelf) Activate(go);
-        }
-
-        public static void Start(string name)
-        {
-            BuildScene(name);
         }
 
         // Awake (once) and OnEnable for every behaviour that has just become active.
@@ -219,7 +214,7 @@ namespace UnityEngine
             {
                 string name = pendingScene;
                 pendingScene = null;
-                BuildScene(name);
+                Start(name);
             }
         }
 
