@@ -234,6 +234,9 @@ namespace UnityEngine
             if (top == null) foreach (string label in guiLabels) Console.WriteLine("GUI: " + label);
         }
 
+        // The colour the game set, where it is not the opaque white a graphic starts with.
+        static string Colour(Color c) => c.r == 1 && c.g == 1 && c.b == 1 && c.a == 1 ? "" : " color=" + c;
+
         static void ShowTree(GameObject go, int depth)
         {
             string line = new string(' ', depth * 2) + go.name + " " + go.transform.position;
@@ -243,6 +246,9 @@ namespace UnityEngine
                 if (c is UI.Image i && i.sprite != null) line += " sprite=" + i.sprite.name;
                 if (c is SpriteRenderer s && s.sprite != null) line += " sprite=" + s.sprite.name;
                 if (c is UI.RawImage r && r.texture != null) line += " texture=" + r.texture.name;
+                if (c is UI.Graphic g) line += Colour(g.color);
+                if (c is SpriteRenderer sr) line += Colour(sr.color);
+                if (c is Camera cam) line += " background=" + cam.backgroundColor;
             }
             Console.WriteLine(line);
             foreach (Transform child in go.transform.children)
