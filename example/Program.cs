@@ -3,8 +3,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -35,29 +35,20 @@ namespace Example
                 case "release": Input.SetTouch(Input.touchCount > 0 ? Input.GetTouch(0).position.x : 0, Input.touchCount > 0 ? Input.GetTouch(0).position.y : 0, TouchPhase.Ended); break;
                 case "click": Input.Click(); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
-                case "press": Press(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+                case "press": Press(string.Join(" ", w.Skip(1))); break;
                 case "show": Host.Show(w.Length > 1 ? string.Join(" ", w.Skip(1)) : null); return;
                 default: Console.WriteLine("unknown command: " + line); return;
             }
             Host.Frame();
         }
 
-        // What a UI button does: calls the method on the named active object's components.
-        static void Press(string objectName, string method, string arg)
+        // A tap on the named active button: runs what the scene wired to its onClick.
+        static void Press(string name)
         {
-            GameObject go = GameObject.Find(objectName);
-            if (go == null) { Console.WriteLine("no active object named " + objectName); return; }
-            foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
-            {
-                MethodInfo m = b.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
-                if (m == null) continue;
-                object[] a = arg == null ? new object[0]
-                    : new[] { m.GetParameters()[0].ParameterType == typeof(int) ? (object)int.Parse(arg) : arg };
-                try { m.Invoke(b, a); }
-                catch (TargetInvocationException e) { Host.Log($"exception in {method}: {e.InnerException.Message}"); }
-                return;
-            }
-            Console.WriteLine($"no method {method} on {objectName}");
+            Button button = GameObject.Find(name)?.GetComponent<Button>();
+            if (button == null) { Console.WriteLine("no active button named " + name); return; }
+            try { button.onClick.Invoke(); }
+            catch (Exception e) { Host.Log($"exception in {name}: {e.Message}"); }
         }
     }
 }

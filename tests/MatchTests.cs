@@ -10,18 +10,18 @@ using static Play;
 public class MatchTests
 {
     // Main, the stage map, stage N (after the menu commands given), then into the match.
-    internal static void Enter(int stage, string into = "IntoGame", params string[] before)
+    internal static void Enter(int stage, string into = "Btn_Play", params string[] before)
     {
         Start("Main");
-        Do("press GameEngine OnClickSkipBtn", "wait 1", "press GameEngine OnClickPlayBtn");
+        Do("wait 0.2", "press Btn_Skip", "wait 0.8", "press Img_Play");
         Do(before);
-        Do($"press GameEngine OnCLickStage{stage:00}", "press GameEngine " + into);
+        Do($"press Stage{stage}", "press " + into);
     }
 
     // Into the match and, after the intro, the touch that starts it.
     internal static void Begin(int stage, params string[] before)
     {
-        Enter(stage, "IntoGame", before);
+        Enter(stage, "Btn_Play", before);
         Do("wait 11", "touch 540 300", "release");
     }
 
@@ -134,8 +134,10 @@ public class MatchTests
     [Fact]
     public void StartingHpAddsTheAdTheSignInAndTheRacket()
     {
-        Enter(1, "AdsInToGame", "press GameEngine OnSignInBtn", "wait 1", "press GameEngine OnClickEquipBtn 2");
-        Do("wait 0.5");
+        MenuTests.OpenStageMap();
+        Do("press Btn_Google", "press Btn_SignIn", "wait 1", "press Btn_CloseGoogle");
+        MenuTests.BuyAndEquip("Btn_BuyHard1", "Btn_Hard");
+        Do("press Stage1", "press Btn_Ads", "wait 0.5");
         Assert.Equal(40, Get<PlayerCtrl>("Player").playerCurrHp);
     }
 
@@ -144,7 +146,7 @@ public class MatchTests
     {
         Start("Main");
         PlayerPrefs.SetInt("PSCN", 1);
-        Do("press GameEngine OnClickSkipBtn", "wait 1", "press GameEngine OnClickPlayBtn", "press GameEngine OnCLickStage02", "press GameEngine IntoGame", "wait 11", "touch 540 300", "release");
+        Do("wait 0.2", "press Btn_Skip", "wait 0.8", "press Img_Play", "press Stage2", "press Btn_Play", "wait 11", "touch 540 300", "release");
         EnemyCtrl enemy = Get<EnemyCtrl>("Enemy");
         enemy.enemyCurrHp = 1;
         PastEnemy();
@@ -159,11 +161,11 @@ public class MatchTests
         Assert.Equal(1, Count("animation Death: Play"));
         Assert.Equal(1, Count("sound: enemy02_death"));
         Assert.Equal("Main", Host.SceneName);
-        Do("wait 1", "click", "wait 2", "press GameEngine OnClickPlayBtn", "wait 0.5");
+        Do("wait 1", "click", "wait 2", "press Img_Play", "wait 0.5");
         Assert.True(GameObject.Find("Stage3").transform.FindChild("Img_Arrow").gameObject.activeSelf);
         Assert.True(GameObject.Find("Stage2").transform.FindChild("Tombstone").gameObject.activeSelf);
 
-        Do("press GameEngine OnCLickStage01", "press GameEngine IntoGame", "wait 11", "touch 540 300", "release");
+        Do("press Stage1", "press Btn_Play", "wait 11", "touch 540 300", "release");
         Get<EnemyCtrl>("Enemy").enemyCurrHp = 1;
         PastEnemy();
         Do("wait 8");
@@ -174,7 +176,7 @@ public class MatchTests
     [Fact]
     public void MutedSettingsSilenceTheMatchAndTheExtraClipComesAtRandom()
     {
-        Begin(3, "press GameEngine OnClickBGMSoundOnOff", "press GameEngine OnClickEFFSoundOnOff", "press GameEngine OnClickVibrationOnOff");
+        Begin(3, "press Btn_Settings", "press Btn_BGMOnOff", "press Btn_EFFOnOff", "press Btn_VibrationOnOff", "press Btn_CloseSettings");
         int loaded = Host.Events.FindIndex(e => e.Contains("scene loaded: scLoding"));
         Do("wait 25");
         string[] sounds = Host.Events.Skip(loaded).Where(e => e.Contains("sound: ")).ToArray();

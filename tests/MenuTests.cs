@@ -8,12 +8,20 @@ using static Play;
 public class MenuTests
 {
     // The title after the intro was clicked away, then the stage map; prefs as "key=value" lines.
-    static GameEngine OpenStageMap(params string[] prefs)
+    internal static GameEngine OpenStageMap(params string[] prefs)
     {
         File.WriteAllLines(PrefsFile, prefs);
         Start("Main", keepPrefs: true);
-        Do("click", "wait 2", "press GameEngine OnClickPlayBtn");
+        Do("click", "wait 2", "press Img_Play");
         return Get<GameEngine>("GameEngine");
+    }
+
+    // Buys a racket through the paid billing of the tests, then equips it in the settings.
+    internal static void BuyAndEquip(string buyButton, string equipButton)
+    {
+        Do("press Btn_Store", "press Btn_Weapon");
+        IAPMgr.storeController = new PaidStore(IAPMgr.storeController, Get<IAPMgr>("IAPMgr"));
+        Do("press " + buyButton, "wait 0.1", "press Btn_CloseStore", "press Btn_Settings", "press " + equipButton);
     }
 
     static string Sprite(string name) => Get<Image>(name).sprite?.name;
@@ -33,17 +41,17 @@ public class MenuTests
         Assert.True(GameObject.Find("Stage4").transform.FindChild("Img_Arrow").gameObject.activeSelf);
         Assert.False(GameObject.Find("Stage4").transform.FindChild("Tombstone").gameObject.activeSelf);
 
-        Do("press GameEngine OnCLickStage05", "press GameEngine ShowPopup");
+        Do("press Stage5");
         Assert.Equal(4, StageMgr.stageNum);
         Assert.Equal("Stage 05", Text("Txt_StageNum"));
         Assert.Equal("stage05", Sprite("Img_Background"));
         Assert.True(Active("Img_Lock"));
-        Do("press GameEngine OnCLickStage02");
+        Do("press Stage2");
         Assert.False(Active("Img_Lock"));
-        Do("press GameEngine ClosePopup");
+        Do("press Btn_ClosePopup");
         Assert.False(Active("Pnl_POP"));
 
-        Do("press GameEngine BackBtn", "wait 0.1");
+        Do("press Btn_Back", "wait 0.1");
         Assert.Equal(GameEngine.State.TITLE, ge.state);
         Assert.True(Saw("animation Canvas: Touch = false"));
     }
@@ -55,10 +63,10 @@ public class MenuTests
         try
         {
             OpenStageMap();
-            Do("press GameEngine OnCLickStage05", "press GameEngine ShowPopup", "press GameEngine SettingsPopup");
+            Do("press Stage5", "press Btn_Settings");
             Assert.Equal("Korean/stage05", Sprite("Img_Background"));
             Assert.Equal("Korean/settingwin_kor", Sprite("Background_sou"));
-            Do("press GameEngine StorePOP", "press GameEngine OnClickStoreWeapon");
+            Do("press Btn_Store", "press Btn_Weapon");
             Assert.True(Active("Img_Hard_Kor"));
             Assert.False(Active("Img_Hard"));
         }
@@ -69,7 +77,7 @@ public class MenuTests
     public void IntoGameLoadsTheMatchOfThePickedStage()
     {
         OpenStageMap();
-        Do("press GameEngine OnCLickStage03", "press GameEngine IntoGame", "wait 0.1");
+        Do("press Stage3", "press Btn_Play", "wait 0.1");
         Assert.Equal("scLoding", Host.SceneName);
         Assert.Equal(2, StageMgr.stageNum);
         Assert.True(GameObject.Find("Enemy").transform.GetChild(2).gameObject.activeSelf);
@@ -79,7 +87,7 @@ public class MenuTests
     public void FinishedRewardedAdEntersTheGameWithBonusHp()
     {
         OpenStageMap();
-        Do("press GameEngine OnCLickStage01", "press GameEngine AdsInToGame", "wait 0.1");
+        Do("press Stage1", "press Btn_Ads", "wait 0.1");
         Assert.True(Saw("ad shown: rewardedVideo"));
         Assert.Equal("scLoding", Host.SceneName);
         Assert.Equal(25f, Get<PlayerCtrl>("Player").playerInitHp);
@@ -90,16 +98,15 @@ public class MenuTests
     public void SettingsTogglesAreSavedRestoredAndReachSoundMgr()
     {
         OpenStageMap();
-        Do("press GameEngine SettingsPopup", "press GameEngine OnClickSetCredit");
+        Do("press Btn_Settings", "press Btn_Credit");
         Assert.True(Active("Background_set"));
         Assert.False(Active("Background_sou"));
-        Do("press GameEngine OnClickSetSound", "press GameEngine OnClickBGMSoundOnOff", "press GameEngine OnClickEFFSoundOnOff",
-            "press GameEngine OnClickVibrationOnOff");
+        Do("press Btn_Sound", "press Btn_BGMOnOff", "press Btn_EFFOnOff", "press Btn_VibrationOnOff");
         Assert.Equal("settings_off", Sprite("Btn_BGMOnOff"));
         Assert.False(SoundMgr.instance.IsBGMOn);
         Assert.False(SoundMgr.instance.IsSoundEffectOn);
         Assert.False(SoundMgr.instance.isVibrationOn);
-        Do("press GameEngine DownMenuClose");
+        Do("press Btn_CloseSettings");
         Assert.False(Active("Pnl_Settings"));
         PlayerPrefs.Save();
 
@@ -112,7 +119,7 @@ public class MenuTests
         Assert.Equal("settings_off", GameObject.Find("GameEngine").transform.FindChild("Canvas").FindChild("Pnl_Stage")
             .FindChild("Pnl_Settings").FindChild("Background_sou").FindChild("Btn_EFFOnOff").GetComponent<Image>().sprite.name);
 
-        Do("press GameEngine OnClickBGMSoundOnOff");
+        Do("click", "wait 2", "press Img_Play", "press Btn_Settings", "press Btn_BGMOnOff");
         Assert.True(SoundMgr.instance.IsBGMOn);
         Assert.Equal(0, PlayerPrefs.GetInt("bgm"));
     }
@@ -121,10 +128,12 @@ public class MenuTests
     public void EquipmentIsSavedAndPicksTheBodyHpAndHitAreaInTheMatch()
     {
         OpenStageMap();
-        Do("press GameEngine SettingsPopup", "press GameEngine OnClickEquipBtn 2");
+        Do("press Btn_Settings", "press Btn_Hard", "press Btn_CloseSettings");
+        Assert.Equal(0, PlayerPrefs.GetInt("Equipment"));
+        BuyAndEquip("Btn_BuyHard1", "Btn_Hard");
         Assert.Equal("settings_hard_on", Sprite("Img_EquipmentSelect"));
         Assert.Equal(2, PlayerPrefs.GetInt("Equipment"));
-        Do("press GameEngine OnCLickStage01", "press GameEngine IntoGame", "wait 0.1");
+        Do("press Stage1", "press Btn_Play", "wait 0.1");
         Transform player = GameObject.Find("Player").transform;
         Assert.True(player.GetChild(2).gameObject.activeSelf);
         Assert.False(player.GetChild(0).gameObject.activeSelf);
@@ -133,7 +142,7 @@ public class MenuTests
     }
 
     // Billing that takes the money: lives in the tests alone.
-    class PaidStore : IStoreController
+    internal class PaidStore : IStoreController
     {
         readonly IStoreController refusing;
         readonly IStoreListener listener;
@@ -146,31 +155,31 @@ public class MenuTests
     public void StoreShowsPricesRefusesUnpaidPurchasesAndUnlocksPaidOnes()
     {
         OpenStageMap();
-        Do("press GameEngine StorePOP", "press GameEngine OnClickStoreWeapon");
+        Do("press Btn_Store", "press Btn_Weapon");
         Assert.True(Active("Img_Hard"));
         Assert.False(Active("Img_Watanabe"));
-        Do("press GameEngine OnClickStoreLife");
+        Do("press Btn_Heart");
         Assert.True(Active("Img_Watanabe"));
         Assert.Equal("$0.99", GameObject.Find("Btn_BuyWatanabe1").transform.GetChild(0).GetComponent<Text>().text);
         Assert.Equal("$1.99", GameObject.Find("Btn_BuyHard6").transform.GetChild(0).GetComponent<Text>().text);
 
-        Do("press GameEngine OnClickBuyBtn watanab", "wait 0.1");
+        Do("press Btn_BuyWatanabe1", "wait 0.1");
         Assert.True(Saw("purchase of watanab refused (unpaid)"));
         Assert.Equal(0, PlayerPrefs.GetInt("watanabeBought"));
         Assert.Equal("store_pricebutton", Sprite("Btn_BuyWatanabe1"));
 
         IAPMgr iap = Get<IAPMgr>("IAPMgr");
         IAPMgr.storeController = new PaidStore(IAPMgr.storeController, iap);
-        Do("press GameEngine OnClickBuyBtn hard", "wait 0.1");
+        Do("press Btn_BuyHard1", "wait 0.1");
         Assert.Equal(1, PlayerPrefs.GetInt("hardBought"));
         Assert.Equal("store_weapon_pricebutton_purchased", Sprite("Btn_BuyHard1"));
         Assert.Equal("", GameObject.Find("Btn_BuyHard1").transform.GetChild(0).GetComponent<Text>().text);
         Assert.Equal("store_pricebutton", Sprite("Btn_BuyWatanabe1"));
-        Do("press GameEngine SettingsPopup");
+        Do("press Btn_Settings");
         Assert.True(Active("Btn_Hard"));
         Assert.False(Active("Btn_Watanabe"));
 
-        Do("press GameEngine WatanabeURLBtn", "press GameEngine HardURLBtn", "press GameEngine OnClickBtn02", "press GameEngine StorePOPExit");
+        Do("press Img_Watanabe", "press Btn_Weapon", "press Img_Hard", "press Btn_Credit", "press Btn_Page", "press Btn_CloseStore");
         Assert.True(Saw("open URL: https://www.wilson.com"));
         Assert.True(Saw("open URL: http://shop.head.com"));
         Assert.True(Saw("open URL: https://www.facebook.com"));
@@ -181,14 +190,14 @@ public class MenuTests
     public void GooglePlaySignInShowsTheAccountAndIsRememberedAtTheNextStart()
     {
         OpenStageMap();
-        Do("press GameEngine GooglePop");
+        Do("press Btn_Google");
         Assert.True(Active("BeforeLogIn"));
-        Do("press GameEngine OnSignInBtn", "wait 0.1");
+        Do("press Btn_SignIn", "wait 0.1");
         Assert.True(Active("AfterLogIn"));
         Assert.False(Active("BeforeLogIn"));
         Assert.Equal("YOU'RE SIGNED IN AS\n" + System.Environment.UserName.ToUpper(), Text("Txt_Account"));
         Assert.NotNull(Get<RawImage>("Img_Account").texture);
-        Do("press GameEngine OnClickAchievementBtn", "press GameEngine OnClickLeaderBoardBtn");
+        Do("press Btn_Achievement", "press Btn_LeaderBoard");
         Assert.True(Saw("achievements screen"));
         Assert.True(Saw("leaderboard screen"));
         PlayerPrefs.Save();
@@ -196,14 +205,14 @@ public class MenuTests
         Start("Main", keepPrefs: true);
         Do("wait 1.5");
         Assert.True(Singleton<GPGSMgr>.GetInstance.bLogin);
-        Do("click", "wait 2", "press GameEngine OnClickPlayBtn", "press GameEngine OnCLickStage01", "press GameEngine IntoGame", "wait 0.1");
+        Do("click", "wait 2", "press Img_Play", "press Stage1", "press Btn_Play", "wait 0.1");
         Assert.Equal(20f, Get<PlayerCtrl>("Player").playerInitHp);
 
         Start("Main", keepPrefs: true);
-        Do("wait 1.5", "click", "wait 2", "press GameEngine OnClickPlayBtn", "press GameEngine GooglePop", "press GameEngine OnSignOutBtn", "wait 0.1");
+        Do("wait 1.5", "click", "wait 2", "press Img_Play", "press Btn_Google", "press Btn_SignOut", "wait 0.1");
         Assert.True(Active("BeforeLogIn"));
         Assert.Equal(0, PlayerPrefs.GetInt("GoogleSignedIn"));
-        Do("press GameEngine GoogleExit");
+        Do("press Btn_CloseGoogle");
         Assert.False(Active("Pnl_Google"));
     }
 
@@ -211,9 +220,9 @@ public class MenuTests
     public void BackKeyClosesTheOpenPopupElseAsksToQuit()
     {
         GameEngine ge = OpenStageMap();
-        foreach (string open in new[] { "ShowPopup", "StorePOP", "SettingsPopup", "GooglePop" })
+        foreach (string open in new[] { "Stage1", "Btn_Store", "Btn_Settings", "Btn_Google" })
         {
-            Do("press GameEngine " + open, "key Escape");
+            Do("press " + open, "key Escape");
             Assert.Equal(GameEngine.PopupState.none, ge.popupState);
             Assert.False(Active("Pnl_QUIT"));
         }
@@ -222,9 +231,9 @@ public class MenuTests
         Assert.True(Active("Pnl_QUIT"));
         Do("key Escape");
         Assert.False(Active("Pnl_QUIT"));
-        Do("key Escape", "press GameEngine CancelEscape");
+        Do("key Escape", "press Btn_Cancel");
         Assert.False(Active("Pnl_QUIT"));
-        Do("press GameEngine QuitApp");
+        Do("key Escape", "press Btn_Quit");
         Assert.True(Host.QuitRequested);
     }
 }

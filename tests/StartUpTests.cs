@@ -24,7 +24,7 @@ public class StartUpTests
 
     [Theory]
     [InlineData("click")]
-    [InlineData("press GameEngine OnClickSkipBtn")]
+    [InlineData("press Btn_Skip")]
     public void ClickOrSkipDuringIntroGoesToTitleAtOnce(string command)
     {
         Start("Main");

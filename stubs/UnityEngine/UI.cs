@@ -1,4 +1,13 @@
-// Stand-in for the Unity engine's UI (not Unity): the graphics the game's menus set.
+// Stand-in for the Unity engine's UI (not Unity): the graphics the game's menus set, and buttons
+// whose onClick runs what the scene wired to it.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+}
+
 namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
@@ -35,5 +44,18 @@ namespace UnityEngine.UI
     public class Button : Behaviour
     {
         public SpriteState spriteState;
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public class ButtonClickedEvent
+        {
+            readonly List<UnityAction> calls = new List<UnityAction>();
+
+            public void AddListener(UnityAction call) => calls.Add(call);
+
+            public void Invoke()
+            {
+                foreach (UnityAction call in calls) call();
+            }
+        }
     }
 }
