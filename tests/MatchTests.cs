@@ -10,18 +10,18 @@ using static Play;
 public class MatchTests
 {
     // Main, the stage map, stage N (after the menu commands given), then into the match.
-    internal static void Enter(int stage, string into = "Btn_Play", params string[] before)
+    internal static void Enter(int stage, params string[] before)
     {
         Start("Main");
         Do("wait 0.2", "press Btn_Skip", "wait 0.8", "press Img_Play");
         Do(before);
-        Do($"press Stage{stage}", "press " + into);
+        Do($"press Stage{stage}", "press Btn_Play");
     }
 
     // Into the match and, after the intro, the touch that starts it.
     internal static void Begin(int stage, params string[] before)
     {
-        Enter(stage, "Btn_Play", before);
+        Enter(stage, before);
         Do("wait 11", "touch 540 300", "release");
     }
 
