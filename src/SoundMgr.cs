@@ -155,7 +155,7 @@ public class SoundMgr : MonoBehaviour
 
     public void PlayBGM(AudioClip clip)
     {
-        StopCoroutine("StopBGM");
+        StopCoroutine("FadeOutBgm");
 
         if (clip != null)
         {
@@ -173,7 +173,7 @@ public class SoundMgr : MonoBehaviour
 
     public void PlayBGM(AudioClip clip, AudioClip additionalClip)
     {
-        StopCoroutine("StopBGM");
+        StopCoroutine("FadeOutBgm");
 
         if (clip != null)
         {
@@ -188,7 +188,7 @@ public class SoundMgr : MonoBehaviour
             }
             bgmSource.Play();
             StartCoroutine(FadeInBgm(bgmSource));
-            StartCoroutine(RandomBGM(additionalClip));
+            StartCoroutine("RandomBGM", additionalClip);
         }
     }
 
@@ -196,7 +196,7 @@ public class SoundMgr : MonoBehaviour
     {
         if (bgmSource.isPlaying)
         {
-            StartCoroutine(FadeOutBgm(bgmSource));
+            StartCoroutine("FadeOutBgm", bgmSource);
         }
         StopCoroutine("RandomBGM");
         playRandomBGMAgain = false;
@@ -210,7 +210,7 @@ public class SoundMgr : MonoBehaviour
         additionalBGMSource.Play();
         if (playRandomBGMAgain)
         {
-            StartCoroutine(RandomBGM(clip));
+            StartCoroutine("RandomBGM", clip);
         }
     }
 

@@ -77,6 +77,9 @@ public class MatchTests
         Assert.False(Get<Text>("Txt_TouchToStart").enabled);
         Assert.True(Get<Text>("Txt_PlayerHp").enabled && Get<Text>("Txt_EnemyHp").enabled);
         Assert.True(Saw("sound: enemy02_bgm on SoundMgr"));
+        Do("wait 2");
+        Assert.Equal(0.7f, SoundMgr.instance.bgmSource.volume, 3);
+        Assert.False(Saw("sound stopped: enemy02_bgm"));
     }
 
     [Fact]

@@ -206,6 +206,7 @@ namespace UnityEngine
         internal int resumeFrame;
         internal float resumeTime;
         internal object waitFor;
+        internal string methodName;
     }
 
     public class MonoBehaviour : Behaviour
@@ -216,16 +217,32 @@ namespace UnityEngine
 
         public static void print(object message) => Debug.Log(message);
 
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
+
+        // Started by name, with at most one argument, as in Unity.
+        public Coroutine StartCoroutine(string methodName, object value) =>
+            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(this, new[] { value }), methodName);
+
+        Coroutine StartCoroutine(IEnumerator routine, string methodName)
         {
-            Coroutine c = new Coroutine { owner = this, routine = routine };
+            Coroutine c = new Coroutine { owner = this, routine = routine, methodName = methodName };
             Host.coroutines.Add(c);
             Host.Step(c);
             return c;
         }
 
-        // As in Unity, this stops only coroutines that were started by name; the game starts none so.
-        public void StopCoroutine(string methodName) { }
+        // As in Unity, this stops only the coroutines that were started by that name.
+        public void StopCoroutine(string methodName)
+        {
+            foreach (Coroutine c in Host.coroutines.Where(c => ReferenceEquals(c.owner, this) && c.methodName == methodName).ToList()) StopCoroutine(c);
+        }
+
+        public void StopCoroutine(Coroutine c)
+        {
+            c.done = true;
+            Host.coroutines.Remove(c);
+        }
 
         public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time));
         public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.owner == this && i.method == methodName);
