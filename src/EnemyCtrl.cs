@@ -36,6 +36,7 @@ public class EnemyCtrl : MonoBehaviour {
     AudioClip poisonSound;
     [SerializeField]
     public bool poisonState;
+    List<Coroutine> poisons = new List<Coroutine>();
 
     // Start is called before the first frame update
     void Start()
@@ -178,7 +179,7 @@ public class EnemyCtrl : MonoBehaviour {
             // The isDeath guard makes GameWin run only once, even though DispHp runs every frame.
             if(!isDeath)
             {
-                StopCoroutine("Poison");
+                foreach (Coroutine poison in poisons) StopCoroutine(poison);
                 hp = 0;
                 GameWin();
             }
@@ -214,7 +215,7 @@ public class EnemyCtrl : MonoBehaviour {
     public void StartPoison(int dmg, float tickTime, int tickNum)
     {
         poisonState = true;
-        StartCoroutine(Poison(dmg, tickTime, tickNum));
+        poisons.Add(StartCoroutine(Poison(dmg, tickTime, tickNum)));
         SoundMgr.instance.PlaySoundEffect(1f, poisonSound);
     }
 
@@ -232,8 +233,10 @@ public class EnemyCtrl : MonoBehaviour {
             enemyCurrHp -= dmg;
 
             tickNum--;
-            poisonState = false;
         }
+        // 마지막 틱의 독 스프라이트를 DispHp가 표시한 뒤 해제
+        yield return null;
+        poisonState = false;
     }
 
     // 아이템 발싸 확률 증가

@@ -14,6 +14,8 @@ public class FakeRacketCtrl : MonoBehaviour {
     public bool isShukuchiOn;
     [SerializeField]
     Transform hitArea;
+    Coroutine clone;
+    Coroutine shukuchi;
 
     // Use this for initialization
     void Start () {
@@ -38,16 +40,15 @@ public class FakeRacketCtrl : MonoBehaviour {
         }
         else
         {
-            if (isCloneOn)
+            // 효과마다 코루틴 하나: 10초 뒤 끝난다
+            if (isCloneOn && clone == null)
             {
-                StopCoroutine("Clone");
-                StartCoroutine(Clone());
+                clone = StartCoroutine(Clone());
             }
 
-            if (isShukuchiOn)
+            if (isShukuchiOn && shukuchi == null)
             {
-                StopCoroutine("Shukuchi");
-                StartCoroutine(Shukuchi());
+                shukuchi = StartCoroutine(Shukuchi());
             }
         }
 	}
@@ -66,6 +67,7 @@ public class FakeRacketCtrl : MonoBehaviour {
         // Clearing the flag ends the effect. Once both flags are clear, Update deactivates this
         // object.
         isCloneOn = false;
+        clone = null;
     }
 
     IEnumerator Shukuchi()
@@ -75,5 +77,6 @@ public class FakeRacketCtrl : MonoBehaviour {
         yield return new WaitForSeconds(10f);
         tr.GetChild(2).gameObject.SetActive(false);
         isShukuchiOn = false;
+        shukuchi = null;
     }
 }

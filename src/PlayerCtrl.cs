@@ -31,6 +31,7 @@ public class PlayerCtrl : MonoBehaviour {
     [SerializeField] GameObject poisonParticle;
     public AudioClip poisonSound;
     [SerializeField] public bool poisonState = false;
+    List<Coroutine> poisons = new List<Coroutine>();
 
     public bool adsState;
     public bool googleState;
@@ -164,7 +165,7 @@ public class PlayerCtrl : MonoBehaviour {
         txtPlayerHp.text = String.Format("{0:00}", currHpInText);
         if ((currHpInText <= 0) && (!isDeath))
         {
-            StopCoroutine("Poison");
+            foreach (Coroutine poison in poisons) StopCoroutine(poison);
             isDeath = true;
             currHpInText = 0;
             txtPlayerHp.gameObject.SetActive(false);
@@ -207,7 +208,7 @@ public class PlayerCtrl : MonoBehaviour {
     public void StartPoison(int dmg, float tickTime, int tickNum)
     {
         poisonState = true;
-        StartCoroutine(Poison(dmg, tickTime, tickNum));
+        poisons.Add(StartCoroutine(Poison(dmg, tickTime, tickNum)));
         SoundMgr.instance.PlaySoundEffect(1.0f, poisonSound);
     }
     public IEnumerator Poison(int dmg, float tickTime, int tickNum)
@@ -219,7 +220,9 @@ public class PlayerCtrl : MonoBehaviour {
             poisnptcl.transform.parent = this.tr;
             playerCurrHp -= dmg;
             tickNum--;
-            poisonState = false;
         }
+        // 마지막 틱의 독 스프라이트를 DispHp가 표시한 뒤 해제
+        yield return null;
+        poisonState = false;
     }
 }

@@ -81,6 +81,20 @@ public class ItemTests
     }
 
     [Fact]
+    public void ShukuchiTakenAgainAfterItEndsRunsAnotherTenSeconds()
+    {
+        Begin(1);
+        Take(-10, -8, 13);
+        Do("wait 4.5");
+        Take(-10, -8, 0);
+        Do("wait 5");
+        Assert.False(Racket().isShukuchiOn || Active("Shukuchi"));
+        Take(-10, -8, 13);
+        Do("wait 2");
+        Assert.True(Racket().isShukuchiOn && Active("Shukuchi"));
+    }
+
+    [Fact]
     public void NoShukuchiItemWhileShukuchiRuns()
     {
         Enter(10);
@@ -112,8 +126,17 @@ public class ItemTests
         Assert.True(Saw("sound: poison"));
         Do("wait 4");
         Assert.Equal(40 - 2 * 3, enemy.enemyCurrHp);
-        Assert.Equal(3, Enumerable.Range(0, enemy.transform.childCount).Count(i => enemy.transform.GetChild(i).name == "PoisonParticle(Clone)"));
+        Assert.Equal(3, Particles(enemy));
+        // 독으로 죽으면 남은 틱은 멈춘다
+        enemy.enemyCurrHp = 2;
+        Take(10, -10, 1);
+        Do("wait 4");
+        Assert.True(enemy.isDeath);
+        Assert.Equal(0, enemy.enemyCurrHp);
+        Assert.Equal(4, Particles(enemy));
     }
+
+    static int Particles(EnemyCtrl enemy) => Enumerable.Range(0, enemy.transform.childCount).Count(i => enemy.transform.GetChild(i).name == "PoisonParticle(Clone)");
 
     [Fact]
     public void TargetGoesWhenTheBallHitsIt()
