@@ -497,7 +497,9 @@ public class GameEngine : MonoBehaviour
     public void OnClickSkipBtn()
     {
         intro.gameObject.SetActive(false);
+        title.gameObject.SetActive(true);
         state = State.TITLE;
+        timeSaved = Time.time;
     }
 
     public void DownMenuClose()

@@ -23,14 +23,16 @@ public class StartUpTests
     }
 
     [Theory]
-    [InlineData("click")]
-    [InlineData("press Btn_Skip")]
-    public void ClickOrSkipDuringIntroGoesToTitleAtOnce(string command)
+    [InlineData("wait 1", "click")]
+    [InlineData("wait 1", "press Btn_Skip")]
+    [InlineData("wait 0.05", "press Btn_Skip")]
+    public void ClickOrSkipDuringIntroGoesToTitleAtOnce(string wait, string command)
     {
         Start("Main");
-        Do("wait 1", command, "wait 3");
+        Do(wait, command, "wait 3");
         Assert.Equal(GameEngine.State.TITLE, Get<GameEngine>("GameEngine").state);
         Assert.False(Active("Pnl_Intro"));
+        Assert.True(Active("Pnl_Title") && Saw("sound: title_bgm") && Saw("animation Pnl_Title: titleAnim = true"));
     }
 
     [Fact]
