@@ -182,7 +182,8 @@ public class StageMgr : MonoBehaviour {
 
     void SpawnItem()
     {
-        if(!isThereItem)
+        // GameFinish 뒤(stageNum -1)에는 스테이지가 없다
+        if(!isThereItem && stageNum >= 0)
         {
             if (numToSpawnItem >= (int)stage[stageNum, 7])
             {
