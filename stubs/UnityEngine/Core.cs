@@ -221,8 +221,7 @@ namespace UnityEngine
 
         // Started by name, with at most one argument, as in Unity.
         public Coroutine StartCoroutine(string methodName, object value) =>
-            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(this, new[] { value }), methodName);
+            StartCoroutine((IEnumerator)Host.Call(this, methodName, value), methodName);
 
         Coroutine StartCoroutine(IEnumerator routine, string methodName)
         {
