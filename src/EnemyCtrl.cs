@@ -227,7 +227,7 @@ public class EnemyCtrl : MonoBehaviour {
         {
             yield return new WaitForSeconds(tickTime);
 
-            GameObject poisnptcl = (GameObject)Instantiate(poisonParticle, tr.position, Quaternion.identity);
+            GameObject poisnptcl = Instantiate(poisonParticle, tr.position, Quaternion.identity);
             poisnptcl.transform.parent = tr;
 
             enemyCurrHp -= dmg;

@@ -216,7 +216,7 @@ public class PlayerCtrl : MonoBehaviour {
         while(tickNum > 0)
         {
             yield return new WaitForSeconds(tickTime);
-            GameObject poisnptcl =(GameObject) Instantiate(poisonParticle, tr.position, Quaternion.identity);
+            GameObject poisnptcl = Instantiate(poisonParticle, tr.position, Quaternion.identity);
             poisnptcl.transform.parent = this.tr;
             playerCurrHp -= dmg;
             tickNum--;

@@ -36,11 +36,11 @@ namespace UnityEngine
             if (go != null) Host.kept.Add(go.transform.root.gameObject);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject go = (GameObject)Instantiate(original);
-            go.transform.position = position;
-            return go;
+            T clone = Instantiate(original);
+            ((GameObject)(Object)clone).transform.position = position;
+            return clone;
         }
 
         public static T Instantiate<T>(T original) where T : Object
