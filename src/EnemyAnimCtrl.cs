@@ -100,50 +100,50 @@ public class EnemyAnimCtrl : MonoBehaviour {
         switch (StageMgr.stageNum)
         {
             case 0:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(80, 0f, 0.005f, 0.2f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(80, 0f, 0.005f, 0.2f);
                 animLength = 1.3f;
                 break;
             case 1:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
                 animLength = 1.3f;
                 yield return new WaitForSeconds(1f);
                 break;
             case 2:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
                 animLength = 2f;
                 yield return new WaitForSeconds(1f);
                 break;
             case 3:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
                 animLength = 1f;
                 yield return new WaitForSeconds(1f);
                 break;
             case 4:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(100, 0f, -0.01f, 0.15f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(100, 0f, -0.01f, 0.15f);
                 animLength = 20f / 7f;
                 yield return new WaitForSeconds(1f);
                 break;
             case 5:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(160, 0f, -0.01f, 0.1f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(160, 0f, -0.01f, 0.1f);
                 animLength = 2.2f;
                 yield return new WaitForSeconds(1.8f);
                 break;
             case 6:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(140, 0f, -0.01f, 0.1f);
                 animLength = 12 / 5f;
                 yield return new WaitForSeconds(1f);
                 break;
             case 7:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(95, 0f, -0.003f, 0.1f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(95, 0f, -0.003f, 0.1f);
                 animLength = 2.5f;
                 break;
             case 8:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(160, 0f, -0.015f, 0.1f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(160, 0f, -0.015f, 0.1f);
                 animLength = 2.75f;
                 yield return new WaitForSeconds(1.3f);
                 break;
             case 9:
-                tr.GetChild(0).GetChild(tr.GetChild(0).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(170, 0f, 0f, 0.2f);
+                tr.GetChild(0).GetChild(tr.GetChild(0).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(170, 0f, 0f, 0.2f);
                 animLength = 3.2857143f;
                 yield return new WaitForSeconds(3.2f);
                 break;
@@ -192,7 +192,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
         switch (StageMgr.stageNum)
         {
             case 0:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(600, 0.003f, 0.01f, -0.015f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(600, 0.003f, 0.01f, -0.015f);
                 animLength = 1.3f;
                 delayAnimPlayTime = 2f;
 
@@ -202,7 +202,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 1:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(600, 0f, 0.003f, -0.01f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(600, 0f, 0.003f, -0.01f);
                 animLength = 1.3f;
                 delayAnimPlayTime = 2f;
 
@@ -210,7 +210,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 2:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(1.3f, 25, 0f, -0.04f, 0.08f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(1.3f, 25, 0f, -0.04f, 0.08f);
                 animLength = 1.3f;
                 delayAnimPlayTime = 1f;
 
@@ -218,7 +218,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 3:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(150, 0f, 0.0015f, -0.004f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(150, 0f, 0.0015f, -0.004f);
                 animLength = 1.3f;
                 delayAnimPlayTime = 1f;
 
@@ -226,7 +226,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 4:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(2.5f, 10, 0f, 0f, 0.15f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(2.5f, 10, 0f, 0f, 0.15f);
                 animLength = 3f;
                 delayAnimPlayTime = 1f;
 
@@ -234,7 +234,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 5:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(600, 0f, -0.0005f, 0.005f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(600, 0f, -0.0005f, 0.005f);
                 animLength = 2.5f;
                 delayAnimPlayTime = 1f;
 
@@ -242,7 +242,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 6:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(2.6f, 8, 0.07f, 0.1f, -0.35f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(2.6f, 8, 0.07f, 0.1f, -0.35f);
                 animLength = 3f;
                 delayAnimPlayTime = 0.2f;
 
@@ -250,7 +250,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 7:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(1.3f, 25, 0f, 0f, 0f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(1.3f, 25, 0f, 0f, 0f);
                 animLength = 3f;
                 delayAnimPlayTime = 1f;
 
@@ -258,7 +258,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 8:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(1000, 0f, 0f, 0.01f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(1000, 0f, 0f, 0.01f);
                 animLength = 3f;
                 delayAnimPlayTime = 1f;
 
@@ -266,7 +266,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
                 PlayerPrefs.SetInt("PSCN", Mathf.Max(GameEngine.instance.playerStageClearNum, PlayerPrefs.GetInt("PSCN")));
                 break;
             case 9:
-                tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(400, 0f, 0f, -0.005f);
+                tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().CameraMoveCor(400, 0f, 0f, -0.005f);
                 animLength = 5f;
                 delayAnimPlayTime = 1f;
 
@@ -295,7 +295,7 @@ public class EnemyAnimCtrl : MonoBehaviour {
         yield return new WaitForSeconds(animLength + 1f);
 
         // The camera fade must finish before the death child is hidden.
-        yield return StartCoroutine(tr.GetChild(2).GetChild(tr.GetChild(2).transform.childCount - 1).GetComponent<CameraZoomInOut>().FadeInOutCamera(true));
+        yield return StartCoroutine(tr.GetChild(2).GetChild(tr.GetChild(2).childCount - 1).GetComponent<CameraZoomInOut>().FadeInOutCamera(true));
 
         childAnim.SetTrigger("Stop");
         tr.GetChild(2).gameObject.SetActive(false);

@@ -31,9 +31,9 @@ public class GameEngine : MonoBehaviour
         {
             Destroy(gameObject);
         }
-        gas = GameObject.Find("GameAds").GetComponent<GameAdsState>();;
+        gas = GameObject.Find("GameAds").GetComponent<GameAdsState>();
         //intro 활성화
-        intro = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Intro").GetComponent<Transform>();
+        intro = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Intro");
         intro.gameObject.SetActive(true);
         intro.GetComponent<Animator>().SetBool("Intro", true);
         arrow.CrossFadeAlpha(0.0F, 0.02F, true);
@@ -49,20 +49,20 @@ public class GameEngine : MonoBehaviour
             playerStageClearNum = PlayerPrefs.GetInt("PSCN");
         }
         //내부 변수 기본값으로 초기화
-        companyCI = gameObject.transform.FindChild("Canvas").FindChild("Pnl_CI").GetComponent<Transform>();
+        companyCI = gameObject.transform.FindChild("Canvas").FindChild("Pnl_CI");
         companyCI.gameObject.SetActive(false);
         comAnim = companyCI.GetComponent<Animator>();
-        title = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Title").GetComponent<Transform>();
+        title = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Title");
         title.gameObject.SetActive(false);
-        stage = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Stage").GetComponent<Transform>();
+        stage = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Stage");
         stage.gameObject.SetActive(false);
-        defence = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Defence").GetComponent<Transform>();
+        defence = gameObject.transform.FindChild("Canvas").FindChild("Pnl_Defence");
         defence.gameObject.SetActive(false);
-        setting = stage.FindChild("Pnl_Settings").GetComponent<Transform>();
+        setting = stage.FindChild("Pnl_Settings");
         setting.gameObject.SetActive(false);
-        quitPnl = stage.FindChild("Pnl_QUIT").GetComponent<Transform>();
+        quitPnl = stage.FindChild("Pnl_QUIT");
         quitPnl.gameObject.SetActive(false);
-        store = stage.FindChild("Pnl_STOREPOP").GetComponent<Transform>();;
+        store = stage.FindChild("Pnl_STOREPOP");
 
         source = title.FindChild("Img_Play").GetComponent<AudioSource>();
         cameraAudio = gameObject.transform.FindChild("Main Camera").GetComponent<AudioSource>();
@@ -341,21 +341,21 @@ public class GameEngine : MonoBehaviour
         string stageNum = string.Format("{0:00}", touchStage + 1);
 
         if (playerStageClearNum >= touchStage)
-            stage.transform.FindChild("Pnl_POP").FindChild("Img_Lock").gameObject.SetActive(false);
+            stage.FindChild("Pnl_POP").FindChild("Img_Lock").gameObject.SetActive(false);
         else
-            stage.transform.FindChild("Pnl_POP").FindChild("Img_Lock").gameObject.SetActive(true);
+            stage.FindChild("Pnl_POP").FindChild("Img_Lock").gameObject.SetActive(true);
 
-        stage.transform.FindChild("Pnl_POP").FindChild("Txt_StageNum").GetComponent<Text>().text = "Stage " + stageNum;
+        stage.FindChild("Pnl_POP").FindChild("Txt_StageNum").GetComponent<Text>().text = "Stage " + stageNum;
 
 
 
         if (!Application.systemLanguage.Equals(SystemLanguage.Korean))
         {
-            stage.transform.FindChild("Pnl_POP").FindChild("Img_Background").GetComponent<Image>().sprite = Resources.Load<Sprite>("stage" + stageNum);
+            stage.FindChild("Pnl_POP").FindChild("Img_Background").GetComponent<Image>().sprite = Resources.Load<Sprite>("stage" + stageNum);
         }
         else //한국어 설정시
         {
-            stage.transform.FindChild("Pnl_POP").FindChild("Img_Background").GetComponent<Image>().sprite = Resources.Load<Sprite>("Korean/" + "stage" + stageNum);
+            stage.FindChild("Pnl_POP").FindChild("Img_Background").GetComponent<Image>().sprite = Resources.Load<Sprite>("Korean/" + "stage" + stageNum);
         }
 
         for (int i = 0; i <= playerStageClearNum; ++i)
@@ -559,13 +559,13 @@ public class GameEngine : MonoBehaviour
 
     public void ShowPopup()
     {
-        stage.transform.FindChild("Pnl_POP").gameObject.SetActive(true);
+        stage.FindChild("Pnl_POP").gameObject.SetActive(true);
         popupState = PopupState.nextStage;
     }
 
     public void ClosePopup()
     {
-        stage.transform.FindChild("Pnl_POP").gameObject.SetActive(false);
+        stage.FindChild("Pnl_POP").gameObject.SetActive(false);
         popupState = PopupState.none;
     }
 

@@ -209,7 +209,7 @@ public class StageMgr : MonoBehaviour {
                     Vector3 itemPosV3 = new Vector3(iX, iZ, -1.6f);
                     // 난이도에 따라 랜덤 오브젝트 생성
                         item.GetChild(index).gameObject.SetActive(true);
-                        item.GetChild(index).transform.position = itemPosV3;
+                        item.GetChild(index).position = itemPosV3;
                         isThereItem = true;
                         itemPos = new Vector2(iX, iZ);
                     lastSpawnItem = index;
