@@ -27,8 +27,6 @@ public class TitleMgr : MonoBehaviour {
 
     void NextAction()
     {
-        {
-            UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-        }
+        UnityEngine.SceneManagement.SceneManager.LoadScene(1);
     }
 }
